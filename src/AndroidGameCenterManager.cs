@@ -369,6 +369,7 @@ public class AndroidGameCenterManager : MonoBehaviour {
 				if(ach.name == "The Tuner"){
 					if(ach.state != GPAchievementState.STATE_UNLOCKED){
 						for (int i = 0; i < 14; i++) {
+							if(PlayerData.upgradeLevel[i] == null) continue;
 							bool shouldunlock = true;
 							for (int j = 0; j < 5; j++) {
 								if(PlayerData.upgradeLevel[i][j] != 15){

@@ -1141,7 +1141,7 @@ public class GarageManager : MonoBehaviour {
                 price = Database.price_world[selectedLevel];
             }
 
-            if(selectedCar == 13) {
+            if(phase == Phase.SelectVehicle && selectedCar == 13) {
                 Debug.Log("PURCHASE MINI FJ");
                 AndroidPaymentManager.instance.purchase("com.sylanor.miniracingadventures.minifj");
             }else{

@@ -32,7 +32,12 @@ public class IOSGameCenterManager : MonoBehaviour {
 	private void Awake()
 	{
 		DontDestroyOnLoad(gameObject);
-
+		GameCenterManager.OnAuthFinished += OnAuthFinished;
+		GameCenterManager.OnPlayerScoreLoaded += OnPlayerScoreLoaded;
+		if(!IsInitialized) {
+			IsInitialized = true;
+			GameCenterManager.init();
+		}
 	}
 	
 	void OnLeaderboardScoreLoaded (UnionAssets.FLE.CEvent e) {
@@ -59,8 +64,10 @@ public class IOSGameCenterManager : MonoBehaviour {
 
 	void OnAuthFinished (ISN_Result res) {
 		if(res.IsSucceeded) {
-
+			GameCenterManager.LoadCurrentPlayerScore(leaderBoardId);
+			GameCenterManager.LoadCurrentPlayerScore(leaderBoardId2);
 		} else {
+			Debug.Log("Game Center sign-in failed");
 		}
 	}
 }

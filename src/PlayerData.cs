@@ -41,6 +41,7 @@ public class PlayerData : MonoBehaviour
             coins = coins,
             facebookLike = facebookLike,
             twitterFollow = twitterFollow,
+            adRemoved = adRemoved,
 
             upgradeLevel = upgradeLevel,
             coinMultiplier = coinMultiplier,
@@ -152,10 +153,10 @@ public class PlayerData : MonoBehaviour
 
         Debug.Log("PlayerData LOADED");
         // Coins & Others
-        coins = 7777777;
+        coins = PlayerPrefs.GetInt("Cash", 0);
         facebookLike = PlayerPrefs.GetInt("LikedFacebook", 0) == 1;
         twitterFollow = PlayerPrefs.GetInt("FollowedTwitter", 0) == 1;
-        adRemoved = PlayerPrefs.GetInt("AdRemoved", 1) == 1;
+        adRemoved = PlayerPrefs.GetInt("AdRemoved", 0) == 1;
         coinMultiplier = PlayerPrefs.GetInt("CoinMultiplier", 0);
 
         highscoreLevel = new int[6];
@@ -436,7 +437,7 @@ public class PlayerData : MonoBehaviour
             Debug.Log("Level " + i + " Unlocked : " + boolArray[i]);
             if (boolArray[i])
             {
-                PlayerPrefs.SetInt("unlockedCharacter" + i, 1);
+                PlayerPrefs.SetInt("CharacterUnlocked" + i, 1);
             }
         }
     }
@@ -450,7 +451,7 @@ public class PlayerData : MonoBehaviour
         {
             if (intArr[i] >= 0)
             {
-                PlayerPrefs.SetInt("currentEnemy" + i, intArr[i]);
+                PlayerPrefs.SetInt("GhostEnemy" + i, intArr[i]);
             }
         }
     }
@@ -463,7 +464,7 @@ public class PlayerData : MonoBehaviour
         {
             if (intArray[i] >= 0)
             {
-                PlayerPrefs.SetInt("currentEnemy" + i, intArray[i]);
+                PlayerPrefs.SetInt("GhostEnemy" + i, intArray[i]);
             }
         }
     }
@@ -477,7 +478,7 @@ public class PlayerData : MonoBehaviour
         {
             if (intArr[i] >= 0)
             {
-                PlayerPrefs.SetInt("currentGhost" + i, intArr[i]);
+                PlayerPrefs.SetInt("VehicleGhost" + i, intArr[i]);
             }
         }
     }
@@ -490,7 +491,7 @@ public class PlayerData : MonoBehaviour
         {
             if (intArray[i] >= 0)
             {
-                PlayerPrefs.SetInt("currentGhost" + i, intArray[i]);
+                PlayerPrefs.SetInt("VehicleGhost" + i, intArray[i]);
             }
         }
     }
@@ -560,7 +561,8 @@ public class PlayerData : MonoBehaviour
 
     public static void SavePlayerGhost(int levelIndex, byte[] ghostBytes)
     {
-
+        ghostData[levelIndex] = ghostBytes;
+        File.WriteAllBytes(Application.persistentDataPath + "/ghost" + levelIndex + ".txt", ghostBytes);
     }
 
     [Serializable]
