@@ -141,7 +141,7 @@ public static class Scenes
 		g.ListCar = cars.gameObject;
 		for (int i = 0; i < 14; i++) {
 			UIButton item = Button ("Car" + i, cars.transform);
-			Text ("Lock", Obj ("Frame", item.transform).transform);
+			Text ("Lock", Obj ("Frame", item.transform).transform).gameObject.SetActive (i != 0);
 		}
 		UIScrollList levels = Add<UIScrollList> ("ListLevels");
 		g.ListLevels = levels.gameObject;
