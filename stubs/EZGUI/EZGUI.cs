@@ -1,7 +1,6 @@
 // Stand-in for the EZ GUI controls. Nothing is drawn: the host taps a control through Tap() (its `click NAME`),
 // and pointer input reaches UIManager's listeners as input that hit no control.
 using System;
-using System.Reflection;
 using UnityEngine;
 
 public interface IUIObject {
@@ -35,11 +34,8 @@ public class UIButton : AutoSpriteControlBase {
 		}
 		if (changeDelegate != null)
 			changeDelegate(this);
-		if (scriptWithMethodToInvoke != null && methodToInvoke != "") {
-			MethodInfo m = scriptWithMethodToInvoke.GetType().GetMethod(methodToInvoke, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (m != null)
-				m.Invoke(scriptWithMethodToInvoke, null);
-		}
+		if (scriptWithMethodToInvoke != null && methodToInvoke != "")
+			Engine.Call(scriptWithMethodToInvoke, methodToInvoke, null);
 	}
 }
 

@@ -156,11 +156,11 @@ namespace UnityEngine
 				Awake (mb);
 		}
 
-		static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo> ();
+		static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo> ();
 
 		internal static MethodInfo Find (Type type, string name)
 		{
-			string key = type.FullName + ":" + name;
+			var key = (type, name);
 			MethodInfo found;
 			if (methods.TryGetValue (key, out found))
 				return found;
@@ -174,10 +174,15 @@ namespace UnityEngine
 		internal static void Call (object target, string name, object value)
 		{
 			MethodInfo m = Find (target.GetType (), name);
-			if (m == null)
-				return;
+			if (m != null)
+				Invoke (target, m, m.GetParameters ().Length == 0 ? null : new object[] { value });
+		}
+
+		// Calls a method found by reflection; what it throws reaches the caller as itself.
+		internal static void Invoke (object target, MethodInfo m, object[] args)
+		{
 			try {
-				m.Invoke (target, m.GetParameters ().Length == 0 ? null : new object[] { value });
+				m.Invoke (target, args);
 			} catch (TargetInvocationException e) {
 				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture (e.InnerException).Throw ();
 			}
@@ -402,7 +407,7 @@ namespace UnityEngine
 
 		public static bool GetMouseButton (int button)
 		{
-			return button == 0 && (Engine.mouseHeld || Engine.mouseUp && Engine.mouseDown);
+			return button == 0 && Engine.mouseHeld;
 		}
 
 		public static bool GetMouseButtonUp (int button)
