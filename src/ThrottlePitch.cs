@@ -13,11 +13,13 @@ public class ThrottlePitch : MonoBehaviour {
 
 	public void Pitching (AudioSource source, float pitch)
 	{
-		Debug.Log ("Pitching : " + pitch);
+		if (source != this.source || timeLeft <= 0) {
+			this.pitch = pitch;
+		}
+		Debug.Log ("Pitching : " + this.pitch);
 		this.source = source;
-		this.pitch = pitch;
 		timeLeft = duration;
-		source.pitch = pitch + rise;
+		source.pitch = this.pitch + rise;
 	}
 
 	void Update ()

@@ -68,6 +68,8 @@ public class GarageTests
 		Assert.True (Game.Find ("Max0").activeSelf);
 		Assert.False (Game.Find ("Max1").activeSelf);
 		Assert.Equal (1f, Game.Find ("UpgradeBar0").GetComponent<UIProgressBar> ().Value);
+		Engine.Run (1);
+		Assert.Equal (pitch, engine.pitch);
 	}
 
 	[Fact]
