@@ -95,6 +95,7 @@ public class PlayerData : MonoBehaviour
         AndroidData cloudData = bf.Deserialize(ms) as AndroidData;
 
         SetCoins(cloudData.coins);
+        SetCoinMultiplier(cloudData.coinMultiplier);
 
         if (cloudData.facebookLike == true)
         {

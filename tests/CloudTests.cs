@@ -54,8 +54,10 @@ public class CloudTests
 		PlayerData.SetCurrentGhost (2, 6);
 		PlayerData.SavePlayerGhost (2, Ghost (6));
 		PlayerData.SetCoins (5000);
+		PlayerData.SetCoinMultiplier (10);
 		SavedGames ("new");
 		PlayerData.SetCoins (10);
+		PlayerData.SetCoinMultiplier (0);
 		PlayerData.SetCurrentGhost (2, -1);
 		File.Delete (folder + "/ghost2.txt");
 		SavedGames ("MiniRacingData");
@@ -63,6 +65,7 @@ public class CloudTests
 		Assert.Equal (2, Game.Count ("Scene loaded: Garage"));
 		Assert.Equal ("5000", Game.Text ("CashText"));
 		Assert.Equal (5000, PlayerPrefs.GetInt ("Cash"));
+		Assert.Equal (10, PlayerPrefs.GetInt ("CoinMultiplier"));
 		Assert.Equal (6, PlayerPrefs.GetInt ("VehicleGhost2"));
 		Assert.True (File.Exists (folder + "/ghost2.txt"));
 	}
