@@ -13,8 +13,8 @@ public class BannerAd {
 	public bool destroyed;
 
 	public void Show() {
-		visible = !destroyed;
-		Debug.Log("Banner ads: " + (destroyed ? "show refused, banner destroyed" : "banner shown"));
+		visible = true;
+		Debug.Log("Banner ads: banner shown");
 	}
 
 	public void Hide() {

@@ -6,19 +6,17 @@ using System.Linq;
 using UnityEngine;
 
 public static class AppStoreBilling {
-	public static bool isSetUp;
 	static Dictionary<string, string> prices = new Dictionary<string, string>();
 	static bool approveNext;
 
 	static AppStoreBilling() {
 		Engine.booted += () => {
-			isSetUp = approveNext = false;
+			approveNext = false;
 			prices.Clear();
 		};
 	}
 
 	public static void Setup(Action onReady) {
-		isSetUp = true;
 		Debug.Log("Billing: set up");
 		if (onReady != null)
 			onReady();

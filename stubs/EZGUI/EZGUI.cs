@@ -64,15 +64,14 @@ public class UIStateToggleBtn : AutoSpriteControlBase {
 // The list's items are its GameObject's direct children, in order.
 public class UIScrollList : MonoBehaviour {
 	public Vector2 viewableArea;
-	public int selectedIndex, scrolledTo;
 
 	public int Count { get { return transform.childCount; } }
 
 	public Transform GetItem(int i) { return transform.GetChild(i); }
 
-	public void SetSelectedItem(int i) { selectedIndex = i; }
+	public void SetSelectedItem(int i) { }
 
-	public void ScrollToItem(int i, float time, EZAnimation.EASING_TYPE easing) { scrolledTo = i; }
+	public void ScrollToItem(int i, float time, EZAnimation.EASING_TYPE easing) { }
 
 	public void RepositionItems() { }
 }

@@ -9,13 +9,7 @@ using System.Text;
 using UnityEngine;
 
 public class CEvent {
-	public string name;
 	public object data;
-
-	public CEvent(string name, object data) {
-		this.name = name;
-		this.data = data;
-	}
 }
 
 public class EventDispatcher : MonoBehaviour {
@@ -32,7 +26,7 @@ public class EventDispatcher : MonoBehaviour {
 				if (h is Action)
 					((Action)h)();
 				else
-					((Action<CEvent>)h)(new CEvent(ev, data));
+					((Action<CEvent>)h)(new CEvent { data = data });
 			}
 	}
 }
@@ -61,7 +55,7 @@ public abstract class SA_Singleton<T> : EventDispatcher where T : MonoBehaviour 
 public enum GPConnectionState { STATE_UNCONFIGURED, STATE_DISCONNECTED, STATE_CONNECTING, STATE_CONNECTED }
 public enum GP_ConnectionResultCode { SUCCESS, SIGN_IN_FAILED }
 public enum GPAchievementType { TYPE_STANDARD, TYPE_INCREMENTAL }
-public enum GPAchievementState { STATE_UNLOCKED, STATE_REVEALED, STATE_HIDDEN }
+public enum GPAchievementState { STATE_UNLOCKED, STATE_REVEALED }
 
 public class GooglePlayConnectionResult {
 	public GP_ConnectionResultCode code;
@@ -395,8 +389,8 @@ public static class PlayConsole {
 		open = new Stack<Action<string>>();
 	}
 
-	public static void AddAchievement(string id, string name, int totalSteps, string description = "") {
-		achievements[id] = new GPAchievement { id = id, name = name, description = description, totalSteps = totalSteps,
+	public static void AddAchievement(string id, string name, int totalSteps) {
+		achievements[id] = new GPAchievement { id = id, name = name, totalSteps = totalSteps,
 			type = totalSteps > 0 ? GPAchievementType.TYPE_INCREMENTAL : GPAchievementType.TYPE_STANDARD };
 	}
 

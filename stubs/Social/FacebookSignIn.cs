@@ -2,12 +2,7 @@
 using UnityEngine;
 
 public static class FacebookSignIn {
-	public static bool isInitialized;
-
-	static FacebookSignIn() { Engine.booted += () => isInitialized = false; }
-
 	public static void Init() {
-		isInitialized = true;
 		Debug.Log("Facebook: initialized");
 	}
 }

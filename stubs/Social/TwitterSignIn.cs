@@ -2,12 +2,7 @@
 using UnityEngine;
 
 public static class TwitterSignIn {
-	public static bool isInitialized;
-
-	static TwitterSignIn() { Engine.booted += () => isInitialized = false; }
-
 	public static void Init() {
-		isInitialized = true;
 		Debug.Log("Twitter: initialized");
 	}
 }

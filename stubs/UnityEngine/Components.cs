@@ -41,11 +41,7 @@ namespace UnityEngine
 
 	public class PhysicMaterial : Object
 	{
-		public float staticFriction, dynamicFriction;
-
-		public PhysicMaterial ()
-		{
-		}
+		public float staticFriction;
 
 		public PhysicMaterial (string name)
 		{
@@ -63,7 +59,7 @@ namespace UnityEngine
 		public PhysicMaterial material;
 	}
 
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public enum ForceMode { Force, VelocityChange }
 
 	[Flags]
 	public enum RigidbodyConstraints
@@ -84,10 +80,6 @@ namespace UnityEngine
 		{
 			if (mode == ForceMode.VelocityChange)
 				velocity += force;
-			else if (mode == ForceMode.Impulse)
-				velocity += force / mass;
-			else if (mode == ForceMode.Acceleration)
-				velocity += force * Time.deltaTime;
 			else
 				velocity += force * (Time.deltaTime / mass);
 		}
@@ -128,7 +120,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f, pitch = 1f;
-		public bool playOnAwake = true, loop;
+		public bool playOnAwake = true;
 		float startAt = float.MaxValue;
 
 		public bool isPlaying { get { return Time.time >= startAt; } }
@@ -142,31 +134,20 @@ namespace UnityEngine
 		{
 			startAt = Time.time + delay;
 		}
-
-		public void Stop ()
-		{
-			startAt = float.MaxValue;
-		}
 	}
 
 	public class Animation : Behaviour
 	{
-		public string playing;
-
 		public bool Play (string animation)
 		{
-			playing = animation;
 			return true;
 		}
 	}
 
 	public class ParticleSystem : Component
 	{
-		public bool isPlaying;
-
 		public void Play ()
 		{
-			isPlaying = true;
 		}
 	}
 
@@ -183,7 +164,6 @@ namespace UnityEngine
 
 	public struct RaycastHit
 	{
-		public Vector3 point;
 		public Transform transform;
 	}
 
@@ -216,7 +196,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum TextureFormat { RGB24, RGBA32, ARGB32 }
+	public enum TextureFormat { RGB24 }
 
 	public class Texture2D : Object
 	{
@@ -239,15 +219,5 @@ namespace UnityEngine
 
 	public class WaitForEndOfFrame
 	{
-	}
-
-	public class WaitForSeconds
-	{
-		internal float seconds;
-
-		public WaitForSeconds (float seconds)
-		{
-			this.seconds = seconds;
-		}
 	}
 }

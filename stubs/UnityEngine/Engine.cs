@@ -108,7 +108,7 @@ namespace UnityEngine
 						Call (t.owner, t.method, null);
 				}
 			foreach (Coroutine co in coroutines.ToArray ())
-				if (co.owner.destroyed || (co.wakeAt <= time && !Step (co)))
+				if (co.owner.destroyed || !co.routine.MoveNext ())
 					coroutines.Remove (co);
 			foreach (MonoBehaviour mb in behaviours.ToArray ())
 				if (mb.started && Live (mb)) {
@@ -131,15 +131,6 @@ namespace UnityEngine
 		static bool Live (MonoBehaviour mb)
 		{
 			return !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy;
-		}
-
-		internal static bool Step (Coroutine co)
-		{
-			if (!co.routine.MoveNext ())
-				return false;
-			WaitForSeconds wait = co.routine.Current as WaitForSeconds;
-			co.wakeAt = wait != null ? time + wait.seconds : 0;
-			return true;
 		}
 
 		internal static void Awake (MonoBehaviour mb)
@@ -384,12 +375,11 @@ namespace UnityEngine
 		public static int height = 720;
 	}
 
-	public enum KeyCode { None, Escape, Return, Space, Backspace, Menu }
+	public enum KeyCode { Escape }
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public TouchPhase phase;
 	}
@@ -398,7 +388,6 @@ namespace UnityEngine
 	{
 		public static Vector3 mousePosition { get { return Engine.mousePosition; } }
 		public static Touch[] touches { get { return new Touch[0]; } }
-		public static int touchCount { get { return 0; } }
 
 		public static bool GetMouseButtonDown (int button)
 		{

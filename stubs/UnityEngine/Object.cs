@@ -104,10 +104,6 @@ namespace UnityEngine
 		bool active = true;
 		public string tag = "Untagged";
 
-		public GameObject () : this ("New Game Object")
-		{
-		}
-
 		public GameObject (string name)
 		{
 			this.name = name;
@@ -235,7 +231,6 @@ namespace UnityEngine
 		public T GetComponent<T> () { return owner.GetComponent<T> (); }
 		public T GetComponentInChildren<T> () { return owner.GetComponentInChildren<T> (); }
 		public T[] GetComponentsInChildren<T> (bool includeInactive = false) { return owner.GetComponentsInChildren<T> (includeInactive); }
-		public void SendMessage (string methodName, object value = null) { owner.SendMessage (methodName, value); }
 
 		public Renderer renderer { get { return owner.renderer; } }
 		public AudioSource audio { get { return owner.audio; } }
@@ -262,15 +257,10 @@ namespace UnityEngine
 			Engine.invokes.Add (new Engine.Timer { owner = this, method = methodName, due = Time.time + time });
 		}
 
-		public void CancelInvoke (string methodName)
-		{
-			Engine.invokes.RemoveAll (t => t.owner == this && t.method == methodName);
-		}
-
 		public Coroutine StartCoroutine (IEnumerator routine)
 		{
 			Coroutine co = new Coroutine { owner = this, routine = routine };
-			if (Engine.Step (co))
+			if (routine.MoveNext ())
 				Engine.coroutines.Add (co);
 			return co;
 		}
@@ -280,10 +270,9 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
-		internal float wakeAt;
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal List<Transform> children = new List<Transform> ();
 		Transform parentTransform;
@@ -324,11 +313,6 @@ namespace UnityEngine
 				if (child.name == childName)
 					return child;
 			return null;
-		}
-
-		public IEnumerator GetEnumerator ()
-		{
-			return children.ToArray ().GetEnumerator ();
 		}
 	}
 }

@@ -64,8 +64,7 @@ public class iTween : MonoBehaviour {
 	Vector3 Target() {
 		if (kind == "FadeTo")
 			return new Vector3(Get("alpha", from.x), 0f, 0f);
-		object whole = args[kind == "MoveTo" ? "position" : "scale"];
-		return whole is Vector3 ? (Vector3)whole : new Vector3(Get("x", from.x), Get("y", from.y), Get("z", from.z));
+		return new Vector3(Get("x", from.x), Get("y", from.y), Get("z", from.z));
 	}
 
 	void Update() {
@@ -84,6 +83,6 @@ public class iTween : MonoBehaviour {
 		Destroy(this);
 		string done = args["oncomplete"] as string;
 		if (done != null)
-			(args["oncompletetarget"] as GameObject ?? gameObject).SendMessage(done, args["oncompleteparams"]);
+			(args["oncompletetarget"] as GameObject ?? gameObject).SendMessage(done);
 	}
 }
