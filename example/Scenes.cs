@@ -125,7 +125,6 @@ public static class Scenes
 		UpgradeManager upgrades = root.AddComponent<UpgradeManager> ();
 		upgrades.physicMaterials = Many (17, i => new PhysicMaterial ("Wheel" + i));
 		GarageManager g = root.AddComponent<GarageManager> ();
-		g.upgradeManager = upgrades;
 
 		GameObject prefabs = Obj ("Prefabs");
 		prefabs.SetActive (false);
@@ -135,7 +134,6 @@ public static class Scenes
 		g.uiSound = Obj ("UISound");
 		g.throttlePitch = Add<ThrottlePitch> ("ThrottlePitch");
 		g.upgradePS = Add<ParticleSystem> ("UpgradePS");
-		g.levelUpPS = Add<ParticleSystem> ("LevelUpPS");
 
 		UIScrollList cars = Add<UIScrollList> ("ListCar");
 		g.ListCar = cars.gameObject;
@@ -167,7 +165,6 @@ public static class Scenes
 			g.infoButtons.Add (Button ("Info" + mode, modeUI));
 		}
 		g.playBt = Button ("PlayBt", modeUI);
-		g.customRoom = Button ("CustomRoom", modeUI);
 		g.networkStatus = Text ("NetworkStatus", modeUI);
 		g.connectBt = Button ("ConnectBt", modeUI, g, "ConnectMultiplayer").gameObject;
 		g.pvpTutorial = Obj ("PvpTutorial", modeUI);
@@ -212,7 +209,6 @@ public static class Scenes
 			g.buyCashBt.Add (bt);
 		}
 		g.localizedPrice = Many (4, i => Text ("LocalizedPrice" + i, shop));
-		g.listIAP = Add<UIScrollList> ("ListIAP", shop);
 		Button ("CloseBuyCash", shop, g, "CloseBuyCash");
 
 		g.dialogBox = Obj ("DialogBox");

@@ -36,14 +36,9 @@ public class Ghost : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// A recorded run: the vehicle and its sampled positions and x rotations.
+	/// A recorded run, as stored in a ghost file.
 	/// </summary>
 	[Serializable]
 	public class GhostingData {
-		public int vehicle;
-		public float[] posX;
-		public float[] posY;
-		public float[] posZ;
-		public float[] rotX;
 	}
 }

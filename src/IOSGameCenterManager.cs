@@ -67,7 +67,6 @@ public class IOSGameCenterManager : MonoBehaviour {
 			GameCenterManager.LoadCurrentPlayerScore(leaderBoardId);
 			GameCenterManager.LoadCurrentPlayerScore(leaderBoardId2);
 		} else {
-			Debug.Log("Game Center sign-in failed");
 		}
 	}
 }

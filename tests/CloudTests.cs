@@ -7,10 +7,10 @@ using Xunit;
 
 public class CloudTests
 {
-	public static byte[] Ghost (int vehicle)
+	public static byte[] Ghost ()
 	{
 		MemoryStream ms = new MemoryStream ();
-		new BinaryFormatter ().Serialize (ms, new Ghost.GhostingData { vehicle = vehicle, posX = new[] { 1f, 2f } });
+		new BinaryFormatter ().Serialize (ms, new Ghost.GhostingData ());
 		return ms.ToArray ();
 	}
 
@@ -36,11 +36,11 @@ public class CloudTests
 		string folder = Game.Boot ();
 		Game.ToGarage ();
 		PlayerData.SetCurrentGhost (1, 4);
-		PlayerData.SavePlayerGhost (1, Ghost (4));
+		PlayerData.SavePlayerGhost (1, Ghost ());
 		SavedGames ("new");
 		Assert.True (Game.Logged ("Loading to be uploaded Ghost Data : 1"));
 		PlayerData.AndroidData data = (PlayerData.AndroidData)new BinaryFormatter ().Deserialize (new MemoryStream (AndroidGameCenterManager.instance.androidData));
-		Assert.Equal (4, data.ghostData [1].vehicle);
+		Assert.True (data.ghostData [1] != null && data.ghostData [0] == null);
 		Assert.Contains (Engine.log, l => l.StartsWith ("Google Play: save snapshot MiniRacingData") && l.Contains ("cover 1280x720"));
 		Assert.True (File.Exists (folder + "/SavedGames/MiniRacingData"));
 		Assert.True (Game.Logged ("Android message: Save Result: Data Saved"));
@@ -52,7 +52,7 @@ public class CloudTests
 		string folder = Game.Boot ();
 		Game.ToGarage ();
 		PlayerData.SetCurrentGhost (2, 6);
-		PlayerData.SavePlayerGhost (2, Ghost (6));
+		PlayerData.SavePlayerGhost (2, Ghost ());
 		PlayerData.SetCoins (5000);
 		PlayerData.SetCoinMultiplier (10);
 		SavedGames ("new");

@@ -67,7 +67,7 @@ public class PlayerDataTests
 		PlayerData.SetUnlockedLevel (1);
 		PlayerData.SetCurrentEnemy (1, 9);
 		PlayerData.SetCurrentGhost (1, 3);
-		PlayerData.SavePlayerGhost (1, CloudTests.Ghost (3));
+		PlayerData.SavePlayerGhost (1, CloudTests.Ghost ());
 		PlayerData.UpdateUnlockedCharacter (new[] { true, true, false });
 		byte[] saved = PlayerData.GetAndroidData ();
 		string second = Game.Boot ();

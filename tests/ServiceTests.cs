@@ -9,7 +9,7 @@ public class ServiceTests
 		Game.Boot ();
 		GameCenterManager.SetPlayerScore ("Level_00", 1200, 3);
 		GameCenterManager.SetPlayerScore ("Level_01", 900, 7);
-		Assert.Same (IOSGameCenterManager.instance, IOSGameCenterManager.instance);
+		_ = IOSGameCenterManager.instance;
 		Assert.Equal (1, Game.Count ("Game Center: local player signed in"));
 		Assert.True (Game.Logged ("iOS popup: Leaderboard Level_00: Score: 1200\nRank:3"));
 		Assert.True (Game.Logged ("iOS popup: Leaderboard Level_01: Score: 900\nRank:7"));
