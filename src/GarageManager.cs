@@ -1987,8 +1987,8 @@ public class GarageManager : MonoBehaviour {
         float bestVx = Mathf.Abs(vx);
         bestVx -= 0.4f;
 
-        if(vx < 0) {
-            vx = 0;
+        if(bestVx < 0) {
+            bestVx = 0;
         }
 
         if(deviation.x < 0) {
