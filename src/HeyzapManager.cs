@@ -14,8 +14,8 @@ public class HeyzapManager : MonoBehaviour
 		{
 			if(_instance == null)
 			{
-				GameObject tdObj = new GameObject("HeyzapManager");
-				_instance = tdObj.AddComponent<HeyzapManager>();
+				GameObject managerObject = new GameObject("HeyzapManager");
+				_instance = managerObject.AddComponent<HeyzapManager>();
 			}
 			return _instance;
 		}

@@ -13,8 +13,8 @@ public class IOSCloudManager : MonoBehaviour
 	public static IOSCloudManager instance {
 			get {
 					if (_instance == null) {
-							GameObject tdObj = new GameObject ("IOSCloudManager");
-							_instance = tdObj.AddComponent<IOSCloudManager> ();
+							GameObject managerObject = new GameObject ("IOSCloudManager");
+							_instance = managerObject.AddComponent<IOSCloudManager> ();
 					}
 					return _instance;
 			}

@@ -22,8 +22,8 @@ public class IOSGameCenterManager : MonoBehaviour {
 		{
 			if(_instance == null)
 			{
-				GameObject tdObj = new GameObject("IOSGameCenterManager");
-				_instance = tdObj.AddComponent<IOSGameCenterManager>();
+				GameObject managerObject = new GameObject("IOSGameCenterManager");
+				_instance = managerObject.AddComponent<IOSGameCenterManager>();
 			}
 			return _instance;
 		}
