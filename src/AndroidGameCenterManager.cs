@@ -3,9 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 
-// C# Includes
-using System.Collections;
-
 public class AndroidGameCenterManager : MonoBehaviour {
 	public static GPConnectionState state;
 	private static AndroidGameCenterManager _instance = null;
@@ -121,7 +118,7 @@ public class AndroidGameCenterManager : MonoBehaviour {
 		if(!instance.failedLogin)
 		{
 		Debug.Log ("Sending Score : "+score.ToString ());
-		GooglePlayManager.instance.SubmitScore(LEADERBOARD_NAME[index],(int)score);
+		GooglePlayManager.instance.SubmitScore(LEADERBOARD_NAME[index],score);
 		}
 	}
 
@@ -178,7 +175,7 @@ public class AndroidGameCenterManager : MonoBehaviour {
 			accaunts_list = accaunts_list + acc + "\n";
 		}
 		
-		AndroidDialog dialog = AndroidDialog.Create("Accounts Loaded", accaunts_list, "Sign with the first one", "Do Nothing"); 
+		AndroidDialog.Create("Accounts Loaded", accaunts_list, "Sign with the first one", "Do Nothing"); 
 	}
 	
 	

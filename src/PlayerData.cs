@@ -287,8 +287,7 @@ public class PlayerData : MonoBehaviour
 
     public static byte[] BoolArrayToByteArray(bool[] boolArray)
     {
-        byte[] byteArray = Array.ConvertAll<bool, byte>(boolArray, b => b ? (byte)1 : (byte)0);
-        return byteArray;
+        return Array.ConvertAll<bool, byte>(boolArray, b => b ? (byte)1 : (byte)0);
     }
 
     public static bool[] ByteArrayToBoolArray(byte[] byteArray)

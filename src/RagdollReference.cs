@@ -29,7 +29,7 @@ public class RagdollReference : MonoBehaviour {
 	{
 		foreach (Rigidbody rig in vehicleRigidbodies) {
 			rig.isKinematic = false; 
-			rig.rigidbody.velocity = Vector3.zero;
+			rig.velocity = Vector3.zero;
 
 			// After the velocity is zeroed, each vehicle part gets the same upward kick of 200
 			// units per second.
