@@ -153,16 +153,13 @@ public class GarageManager : MonoBehaviour {
     protected bool m_started;
     protected bool m_awake;
 
-    private static Dictionary<string, int> wh;
-    private static Dictionary<string, int> wi;
-
     private int tempUpgradeIdx;
 
     public void OnGUI() {
         GUI.skin.textField.fontSize = Screen.height / 20;
-        GUI.skin.label.fontSize = (int)(Screen.height / 34);
-        GUI.skin.button.fontSize = (int)(Screen.height / 34);
-        GUI.skin.box.fontSize = (int)(Screen.height / 34);
+        GUI.skin.label.fontSize = Screen.height / 34;
+        GUI.skin.button.fontSize = Screen.height / 34;
+        GUI.skin.box.fontSize = Screen.height / 34;
 
         if(isCustomizeRoom) {
             if(skin != null) {
@@ -350,7 +347,7 @@ public class GarageManager : MonoBehaviour {
         LoadCar();
 
         // RESIZE LIST COVERAGE
-        float viewWidth = ((float)Screen.width / (float)Screen.height) * 768;
+        float viewWidth = ((float)Screen.width / Screen.height) * 768;
 
         Debug.Log("START 4");
 
@@ -862,7 +859,7 @@ public class GarageManager : MonoBehaviour {
         Motorcycle_Controller vehicle = currentCar.GetComponent<Motorcycle_Controller>();
 
         for(int i=0;i<5;i++) {
-            upgradeBars[i].Value = (float)currentUpgrade[i] / 15f;
+            upgradeBars[i].Value = currentUpgrade[i] / 15f;
         }
 
         for(int i=0;i<5;i++) {
